@@ -15,6 +15,7 @@ namespace t38modemConfig
         public static string keyRegistry = @"HKEY_LOCAL_MACHINE\SOFTWARE\Galrinia\T38 modem";
         public static string verification = "verification";
         public static string serial = "serial";
+        public static string urlCheckSerial = "https://www.galrinia.it:444/check_serial.php?serial_number=";
 
         public static string getTestFile()
         {
@@ -117,7 +118,7 @@ namespace t38modemConfig
             }
             try
             {
-                string bufferGW = "https://www.galrinia.it:444/check_serial.php?serial_number="+serial;
+                string bufferGW = urlCheckSerial+serial;
                 WebClient wC = new WebClient();
                 wC.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
                 Stream responseStream = wC.OpenRead(bufferGW);
