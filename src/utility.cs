@@ -73,7 +73,7 @@ namespace t38modemConfig
                     break;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // On WMI failure the id is empty, so every key position pairs with 'x' instead.
                 return string.Empty;
@@ -146,7 +146,7 @@ namespace t38modemConfig
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Network, parse and missing-element failures all land here with the same generic
                 // message.
