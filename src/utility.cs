@@ -97,11 +97,9 @@ namespace t38modemConfig
                 {
                     val = id.ElementAt(j);
                 }
-                string out1 ="";
                 // Adding two chars yields their int sum, padded to at least three digits. For
                 // example, serial '5' (53) plus id 'B' (66) gives "119".
-                out1 = (i + val).ToString("D3");
-                key += out1;
+                key += (i + val).ToString("D3");
                 j++;
             }
             return key;
@@ -170,12 +168,10 @@ namespace t38modemConfig
             {
                  
                 char id_val = 'x'; 
-                string vals_val = vals[j];
 
-                int int_vals_val = Int32.Parse(vals_val);
                 // Subtracting the serial char reverses getKey's addition, leaving the processor id
                 // char that should sit at this position.
-                int sub = int_vals_val - i;
+                int sub = Int32.Parse(vals[j]) - i;
                 if (j < lenId)
                 {
                     id_val = id.ElementAt(j);
@@ -202,9 +198,8 @@ namespace t38modemConfig
 
                 output += input[i];
             }
-            string[] output_stings = output.Split(' ');
 
-            return output_stings;
+            return output.Split(' ');
         }
 
 
