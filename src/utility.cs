@@ -116,10 +116,10 @@ namespace t38modemConfig
             }
             try
             {
-                string bufferGW = urlCheckSerial+serial;
+                string url = urlCheckSerial+serial;
                 WebClient wC = new WebClient();
                 wC.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-                Stream responseStream = wC.OpenRead(bufferGW);
+                Stream responseStream = wC.OpenRead(url);
 
                 // Open the stream using a StreamReader for easy access.
                 StreamReader reader = new StreamReader(responseStream);
